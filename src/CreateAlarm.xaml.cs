@@ -255,7 +255,7 @@ namespace AlarmClock
 
 
 
-        async System.Threading.Tasks.Task repeatHandle_TappedAsync(object sender, EventArgs e)
+        async void repeatHandle_TappedAsync(object sender, EventArgs e)
         {
             // Set before pushing, so OnAppearing rebuilds the repeat label when the picker is
             // popped.
@@ -275,7 +275,7 @@ namespace AlarmClock
             await Navigation.PushAsync(multiPage);
         }
 
-        async System.Threading.Tasks.Task lableHandle_TappedAsync(object sender, EventArgs e)
+        async void lableHandle_TappedAsync(object sender, EventArgs e)
         {
             string action = await DisplayActionSheet("Alarm Name", "Cancel", null, "Bed Time", "Get Up", "Office", "Pray","Birthday","Aniversary");
             // Dismissing the sheet (null) or choosing Cancel leaves the current label unchanged.

@@ -3,8 +3,6 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarinos.AdMob.Forms;
-using Xamarinos.AdMob.Forms.Abstractions;
-using Plugin.CurrentActivity;
 
 namespace AlarmClock
 {
