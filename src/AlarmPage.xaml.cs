@@ -62,8 +62,7 @@ namespace AlarmClock
                     //notification call....
                     DateTime date = DateTime.ParseExact(alarm.Time, "hh:mm tt", System.Globalization.CultureInfo.CurrentCulture);
                     // The repeat text is split on single spaces and matched case-insensitively;
-                    // Thursday is only recognised as "thur", and any unmatched token schedules
-                    // nothing.
+                    // any unmatched token schedules nothing.
                     string[] RepeatDays = alarm.repeation.Split(' ');                   
                     foreach (string s in RepeatDays)
                     {
@@ -81,7 +80,7 @@ namespace AlarmClock
                         {
                             SetNotifications(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, DayOfWeek.Wednesday, date, alarm.Labels, alarm.AlarmId);
                         }
-                        else if (s.ToLower() == "thur")
+                        else if (s.ToLower() == "thu")
                         {
                             SetNotifications(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, DayOfWeek.Thursday, date, alarm.Labels, alarm.AlarmId);
                         }

@@ -50,7 +50,7 @@ namespace AlarmClock.Tests
             Assert.True(Platform.Loop.RunUntil(done, TimeSpan.FromSeconds(seconds)), "the app did not reach the state in time");
         }
 
-        public static T Page<T>(MainPage main, int tab) where T : Page
+        public static T Tab<T>(MainPage main, int tab) where T : Page
         {
             main.CurrentPage = main.Children[tab];
             Run(() => true);
