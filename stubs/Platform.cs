@@ -182,7 +182,7 @@ namespace HeadlessPlatform
         public void StartTimer(TimeSpan interval, Func<bool> callback) => loop.StartTimer(interval, callback);
 
         /// <summary>Where the phone would open the browser or the store.</summary>
-        public void OpenUriAction(Uri uri) => Console.WriteLine("open: " + uri);
+        public void OpenUriAction(Uri uri) => Console.WriteLine("open: " + uri.AbsoluteUri);
 
         public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
 

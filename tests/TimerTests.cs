@@ -1,0 +1,76 @@
+using System;
+using HeadlessPlatform;
+using Xamarin.Forms;
+using Xunit;
+using static AlarmClock.Tests.AppDriver;
+
+namespace AlarmClock.Tests
+{
+    public class TimerTests
+    {
+        readonly TimerPage page = Tab<TimerPage>(Start(), 1);
+
+        T Named<T>(string name) where T : Element => page.FindByName<T>(name);
+
+        string Shown => Named<Label>("lbl_stopwatch1").Text + Named<Label>("lbl_stopwatch2").Text + Named<Label>("lbl_stopwatch3").Text;
+
+        [Fact]
+        public void TimerCountsDownFromThePickedTimeToZeroAndReturnsToIdle()
+        {
+            Assert.False(Named<Button>("btn_start").IsEnabled);
+            Assert.False(Named<Button>("btn_reset").IsEnabled);
+            Named<Picker>("secpicker").SelectedIndex = 2;
+            Assert.True(Named<Button>("btn_start").IsEnabled);
+            Assert.True(Named<Button>("btn_reset").IsEnabled);
+
+            Tap(Named<Button>("btn_start"));
+            Assert.Equal("00:00:02", Shown);
+            Assert.Equal("Stop", Named<Button>("btn_start").Text);
+            Assert.False(Named<Button>("btn_reset").IsEnabled);
+            Run(() => Shown == "00:00:01");
+            Run(() => Shown == "00:00:00");
+
+            Assert.Equal("Start", Named<Button>("btn_start").Text);
+            Assert.False(Named<Button>("btn_start").IsEnabled);
+            Assert.False(Named<Button>("btn_reset").IsEnabled);
+            Assert.All(new[] { "hrpicker", "mnpicker", "secpicker" }, name => Assert.Equal(-1, Named<Picker>(name).SelectedIndex));
+        }
+
+        [Fact]
+        public void StopKeepsTheTimeStartResumesAndResetZeroes()
+        {
+            Named<Picker>("mnpicker").SelectedIndex = 1;
+            Tap(Named<Button>("btn_start"));
+            Run(() => Shown == "00:00:59");
+
+            Tap(Named<Button>("btn_start"));
+            Assert.Equal("Start", Named<Button>("btn_start").Text);
+            Assert.True(Named<Button>("btn_reset").IsEnabled);
+            // The tick under way when Stop is tapped is the last one.
+            Platform.Loop.RunUntil(() => false, TimeSpan.FromSeconds(1.5));
+            var stopped = Shown;
+            Assert.False(Platform.Loop.RunUntil(() => Shown != stopped, TimeSpan.FromSeconds(1.5)));
+
+            Tap(Named<Button>("btn_start"));
+            Run(() => Shown != stopped);
+            Assert.Equal(TimeSpan.Parse(stopped) - TimeSpan.FromSeconds(1), TimeSpan.Parse(Shown));
+            Tap(Named<Button>("btn_start"));
+
+            Tap(Named<Button>("btn_reset"));
+            Assert.Equal("00:00:00", Shown);
+            Assert.False(Named<Button>("btn_start").IsEnabled);
+            Assert.False(Named<Button>("btn_reset").IsEnabled);
+        }
+
+        [Fact]
+        public void AnHourIsBorrowedOnTheFirstTick()
+        {
+            Named<Picker>("hrpicker").SelectedIndex = 1;
+            Tap(Named<Button>("btn_start"));
+            Assert.Equal("01:00:00", Shown);
+            Run(() => Shown != "01:00:00");
+            Assert.Equal("00:59:59", Shown);
+            Tap(Named<Button>("btn_start"));
+        }
+    }
+}
