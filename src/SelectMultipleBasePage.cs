@@ -7,7 +7,7 @@ namespace AlarmClock
     /// <summary>
     /// Lists the items by Name, each with a switch; GetSelection gives the switched-on items.
     /// </summary>
-    public class SelectMultipleBasePage<T> : ContentPage where T : CheckItem
+    public class SelectMultipleBasePage<T> : ContentPage
     {
         public class SelectableItem
         {
