@@ -74,6 +74,12 @@ namespace AlarmClock.Tests
             Run(() => true);
         }
 
+        /// <summary>The time that the Timer or StopWatch page shows, from its three labels.</summary>
+        public static string Shown(Page page)
+        {
+            return string.Concat(new[] { "lbl_stopwatch1", "lbl_stopwatch2", "lbl_stopwatch3" }.Select(name => page.FindByName<Label>(name).Text));
+        }
+
         /// <summary>The texts of a list row's labels, in the order they stand.</summary>
         public static List<string> Row(ListView list, int index)
         {

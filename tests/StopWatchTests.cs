@@ -10,20 +10,19 @@ namespace AlarmClock.Tests
         public void StopWatchCountsTakesLapsNewestFirstStopsAndResets()
         {
             var page = Tab<StopWatchPage>(Start(), 2);
-            string Shown() => page.FindByName<Label>("lbl_stopwatch1").Text + page.FindByName<Label>("lbl_stopwatch2").Text + page.FindByName<Label>("lbl_stopwatch3").Text;
             var start = page.FindByName<Button>("btn_start");
             var reset = page.FindByName<Button>("btn_reset");
             var laps = page.FindByName<ListView>("lstView");
 
             Tap(start);
-            Run(() => Shown() != "00:00:00");
+            Run(() => Shown(page) != "00:00:00");
             Assert.Equal("Stop", start.Text);
             Assert.Equal("Lap", reset.Text);
 
-            var first = Shown();
+            var first = Shown(page);
             Tap(reset);
-            Run(() => Shown() != first);
-            var second = Shown();
+            Run(() => Shown(page) != first);
+            var second = Shown(page);
             Tap(reset);
             Assert.Equal(new[] { second }, Row(laps, 0));
             Assert.Equal(new[] { first }, Row(laps, 1));
@@ -32,7 +31,7 @@ namespace AlarmClock.Tests
             Run(() => start.Text == "Start");
             Assert.Equal("Reset", reset.Text);
             Tap(reset);
-            Assert.Equal("00:00:00", Shown());
+            Assert.Equal("00:00:00", Shown(page));
             Assert.Empty(laps.TemplatedItems);
         }
     }

@@ -12,7 +12,7 @@ namespace AlarmClock.Tests
 
         T Named<T>(string name) where T : Element => page.FindByName<T>(name);
 
-        string Shown => Named<Label>("lbl_stopwatch1").Text + Named<Label>("lbl_stopwatch2").Text + Named<Label>("lbl_stopwatch3").Text;
+        string Shown => AppDriver.Shown(page);
 
         [Fact]
         public void TimerCountsDownFromThePickedTimeToZeroAndReturnsToIdle()
