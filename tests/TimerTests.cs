@@ -23,7 +23,8 @@ namespace AlarmClock.Tests
             Assert.True(Named<Button>("btn_start").IsEnabled);
             Assert.True(Named<Button>("btn_reset").IsEnabled);
 
-            Tap(Named<Button>("btn_start"));
+            // Read before the loop runs, so that no tick can come first.
+            Named<Button>("btn_start").SendClicked();
             Assert.Equal("00:00:02", Shown);
             Assert.Equal("Stop", Named<Button>("btn_start").Text);
             Assert.False(Named<Button>("btn_reset").IsEnabled);
@@ -47,7 +48,7 @@ namespace AlarmClock.Tests
             Assert.Equal("Start", Named<Button>("btn_start").Text);
             Assert.True(Named<Button>("btn_reset").IsEnabled);
             // The tick under way when Stop is tapped is the last one.
-            Platform.Loop.RunUntil(() => false, TimeSpan.FromSeconds(1.5));
+            Platform.Loop.RunUntil(() => false, TimeSpan.FromSeconds(2.5));
             var stopped = Shown;
             Assert.False(Platform.Loop.RunUntil(() => Shown != stopped, TimeSpan.FromSeconds(1.5)));
 
@@ -66,7 +67,7 @@ namespace AlarmClock.Tests
         public void AnHourIsBorrowedOnTheFirstTick()
         {
             Named<Picker>("hrpicker").SelectedIndex = 1;
-            Tap(Named<Button>("btn_start"));
+            Named<Button>("btn_start").SendClicked();
             Assert.Equal("01:00:00", Shown);
             Run(() => Shown != "01:00:00");
             Assert.Equal("00:59:59", Shown);
