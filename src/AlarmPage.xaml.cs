@@ -11,7 +11,7 @@ namespace AlarmClock
 {
     public partial class AlarmPage : ContentPage
     {
-        public static bool f = true;
+        public static bool reloadList = true;
         public ObservableCollection<AlarmModel> Alarms { get; set; }
 
         public AlarmPage()
@@ -156,10 +156,10 @@ namespace AlarmClock
             // The list loads only on the first appearance of any AlarmPage, since the flag is
             // static; later appearances keep the existing list until it is reloaded elsewhere or
             // the flag is set back to true.
-            if (f)
+            if (reloadList)
             {
                 LoadListview();
-                f = false;
+                reloadList = false;
             }
         }
 

@@ -19,7 +19,7 @@ namespace AlarmClock
             base.OnDisappearing();
             // This runs on every disappearance, including when the repeat picker is pushed on top
             // of this page.
-            AlarmPage.f = true;
+            AlarmPage.reloadList = true;
         }
         protected override void OnAppearing()
         {

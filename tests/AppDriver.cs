@@ -9,7 +9,7 @@ using SQLite;
 using Xamarin.Forms;
 using Xunit;
 
-// The app holds static state (App.Database, AlarmPage.f, the platform services): one test at a time.
+// The app holds static state (App.Database, AlarmPage.reloadList, the platform services): one test at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace AlarmClock.Tests
@@ -38,7 +38,7 @@ namespace AlarmClock.Tests
             }
             foreach (var notification in CrossNotifications.Current.Pending.ToList())
                 CrossNotifications.Current.Cancel(notification.Id.Value);
-            AlarmPage.f = true;
+            AlarmPage.reloadList = true;
             var app = Program.Start(DataFolder);
             Run(() => true);
             return (MainPage)app.MainPage;
