@@ -64,39 +64,39 @@ namespace AlarmClock
                     // The repeat text is split on single spaces and matched case-insensitively;
                     // any unmatched token schedules nothing.
                     string[] RepeatDays = alarm.repeation.Split(' ');                   
-                    foreach (string s in RepeatDays)
+                    foreach (string day in RepeatDays)
                     {
-                        Console.WriteLine(s);
+                        Console.WriteLine(day);
                         
-                        if (s.ToLower() == "mon")
+                        if (day.ToLower() == "mon")
                         { 
                             SetNotifications(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, DayOfWeek.Monday, date, alarm.Labels, alarm.AlarmId);
                         }
-                        else if (s.ToLower() == "tue")
+                        else if (day.ToLower() == "tue")
                         {
                             SetNotifications(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, DayOfWeek.Tuesday, date, alarm.Labels, alarm.AlarmId);
                         }
-                        else if (s.ToLower() == "wed")
+                        else if (day.ToLower() == "wed")
                         {
                             SetNotifications(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, DayOfWeek.Wednesday, date, alarm.Labels, alarm.AlarmId);
                         }
-                        else if (s.ToLower() == "thu")
+                        else if (day.ToLower() == "thu")
                         {
                             SetNotifications(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, DayOfWeek.Thursday, date, alarm.Labels, alarm.AlarmId);
                         }
-                        else if (s.ToLower() == "fri")
+                        else if (day.ToLower() == "fri")
                         {
                             SetNotifications(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, DayOfWeek.Friday, date, alarm.Labels, alarm.AlarmId);
                         }
-                        else if (s.ToLower() == "sat")
+                        else if (day.ToLower() == "sat")
                         {
                             SetNotifications(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, DayOfWeek.Saturday, date, alarm.Labels, alarm.AlarmId);
                         }
-                        else if (s.ToLower() == "sun")
+                        else if (day.ToLower() == "sun")
                         {
                             SetNotifications(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, DayOfWeek.Sunday, date, alarm.Labels, alarm.AlarmId);
                         }
-                        else if (s.ToLower() == "never")
+                        else if (day.ToLower() == "never")
                         {
 
                             var notification = new Plugin.Notifications.Notification();
@@ -173,18 +173,18 @@ namespace AlarmClock
 
             foreach (AlarmDetails alarm in allAlarms)
             {
-                string s = "";
-                Color c;
+                string statusText = "";
+                Color statusColor;
                 if (alarm.Status)
                 {
-                    s = "ON";
-                    c = Color.FromHex("#2199ef");
+                    statusText = "ON";
+                    statusColor = Color.FromHex("#2199ef");
                 }
                 else
                 {
-                    s = "OFF";
+                    statusText = "OFF";
                     // This hex has no leading '#', unlike the ON colour.
-                    c = Color.FromHex("2f4f4f");
+                    statusColor = Color.FromHex("2f4f4f");
                 }
                 Alarms.Add(new AlarmModel
                 {
@@ -193,8 +193,8 @@ namespace AlarmClock
                     repeation = alarm.repeatitionDays.Substring(7),
                     AlarmId = alarm.AlarmId,
                     Status = alarm.Status,
-                    status = s,
-                    color1 = c
+                    status = statusText,
+                    color1 = statusColor
                 });
             }
   
@@ -230,13 +230,13 @@ namespace AlarmClock
                     {
                         Console.WriteLine("if chlaaa hh     ");
                         Console.WriteLine("yh date hgi  " + i + " picker asa  " + datetime.TimeOfDay.TotalMinutes + "  remainin day " + (1440 - DateTime.Now.TimeOfDay.TotalMinutes));
-                        int min_day = (i - date);
-                        Console.WriteLine("itna din bd    " + min_day);
+                        int daysAhead = (i - date);
+                        Console.WriteLine("itna din bd    " + daysAhead);
                         // Minutes from now to the alarm time on day i: (i - date) days, plus the
                         // alarm's minutes past midnight, minus the current minutes past midnight.
                         // Example: today the 10th at 22:00 (1320), alarm 07:00 (420), i = 12 gives
                         // 2*1440 + 420 + 120 - 1440 = 1560 minutes.
-                        double min = (min_day * 1440) + (datetime.TimeOfDay.TotalMinutes) + (1440 - DateTime.Now.TimeOfDay.TotalMinutes)-1440;
+                        double min = (daysAhead * 1440) + (datetime.TimeOfDay.TotalMinutes) + (1440 - DateTime.Now.TimeOfDay.TotalMinutes)-1440;
                         var notification = new Plugin.Notifications.Notification();
                         notification.Title = lable;
                         notification.Message = "";

@@ -70,12 +70,12 @@ namespace AlarmClock
                         {
                         Console.WriteLine("if chlaaa hh     ");
                         Console.WriteLine("yh date hgi  "+i + " picker asa  "+ timepicker.Time.TotalMinutes + "  remainin day "+ (1440.0 -DateTime.Now.TimeOfDay.TotalMinutes));
-                        int g = i - date;
-                        Console.WriteLine("itna din bd    "+g);
+                        int daysAhead = i - date;
+                        Console.WriteLine("itna din bd    "+daysAhead);
                         // The +1440 and -1440 cancel out, so this is days ahead × 1440 + picked
                         // minutes - current minutes. Example: today 10th at 22:00 (1320), target
                         // 12th at 07:30 (450), giving 2×1440 + 450 - 1320 = 2010 minutes.
-                        double min=g*1440+timepicker.Time.TotalMinutes+(1440.0-DateTime.Now.TimeOfDay.TotalMinutes)-1440.0;
+                        double min=daysAhead*1440+timepicker.Time.TotalMinutes+(1440.0-DateTime.Now.TimeOfDay.TotalMinutes)-1440.0;
                         Notification noti = new Notification();
                         noti.Title = lbl_label.Text;
                         noti.Message = "";
@@ -131,12 +131,12 @@ namespace AlarmClock
 
                         // Positive only while the picked time is still later today. Example:
                         // picked 08:00 (480), now 07:45 (465), giving 15 minutes.
-                        double d = timepicker.Time.TotalMinutes - (DateTime.Now.TimeOfDay.TotalMinutes);
-                        if (d>0)
+                        double min = timepicker.Time.TotalMinutes - (DateTime.Now.TimeOfDay.TotalMinutes);
+                        if (min>0)
                         {
-                            Console.WriteLine("itna min bad bja ga " + d);
+                            Console.WriteLine("itna min bad bja ga " + min);
 
-                            noti.When = TimeSpan.FromMinutes(d);
+                            noti.When = TimeSpan.FromMinutes(min);
 
                             await CrossNotifications.Current.Send(noti);
                             NotificationDetail notification_details = new NotificationDetail
@@ -227,10 +227,10 @@ namespace AlarmClock
                             break;
                     }
                     noti.Vibrate = true;
-                    double d = timepicker.Time.TotalMinutes - (DateTime.Now.TimeOfDay.TotalMinutes);
-                    if (d>0)
+                    double min = timepicker.Time.TotalMinutes - (DateTime.Now.TimeOfDay.TotalMinutes);
+                    if (min>0)
                     {
-                        noti.When = TimeSpan.FromMinutes(d);
+                        noti.When = TimeSpan.FromMinutes(min);
 
                         await CrossNotifications.Current.Send(noti);
                         Console.WriteLine("itna min bad bja ga " + (timepicker.Time.TotalMinutes - (DateTime.Now.TimeOfDay.TotalMinutes)));
