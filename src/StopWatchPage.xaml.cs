@@ -34,8 +34,7 @@ namespace AlarmClock
                 if (e.Item == null)
                     return;
 
-                var list = (ListView)sender;
-                list.SelectedItem = null;
+                ((ListView)sender).SelectedItem = null;
             };
 
             var ad = new AdBanner { AdID = "ca-app-pub-0000000000000000/0000000000" };
@@ -93,7 +92,7 @@ namespace AlarmClock
                     {
                         sec = 0;
                         min = min + 1;
-                        lbl_stopwatch1.Text = ("" + min.ToString("D2"));
+                        lbl_stopwatch1.Text = min.ToString("D2");
                         lbl_stopwatch2.Text = ":" + sec.ToString("D2");
                     }
                     lbl_stopwatch3.Text = ":" + tim.ToString("D2");
