@@ -14,6 +14,7 @@ namespace AlarmClock
         long sec;
         long hr;
         bool timeControl;
+        int runs;
 
 		public TimerPage()
 		{
@@ -97,6 +98,10 @@ namespace AlarmClock
             // increment at the end.
             if (toggle % 2 == 0)
             {
+                // A time of zero has nothing to count down, so Start does nothing.
+                if (hr == 0 && min == 0 && sec == 0)
+                    return;
+
                 // The full-screen ad is awaited, so the countdown begins only after Show
                 // completes.
                 await CrossAdmobManager.Current.Show();
@@ -114,9 +119,14 @@ namespace AlarmClock
 
                 // The callback runs once a second on the UI thread and keeps repeating only while
                 // it returns true, so clearing timeControl, here or in the stop branch, ends the
-                // countdown on the next tick.
+                // countdown on the next tick. A tick of a countdown that Stop has ended, or that a
+                // later Start has replaced, ends it without counting.
+                int run = ++runs;
                 Device.StartTimer(TimeSpan.FromSeconds(1),() =>
                 {
+                    if (!timeControl || run != runs)
+                        return false;
+
                     if (sec == 0)
                     {
                         if (min == 0 && hr > 0)

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using HeadlessPlatform;
 using Xamarin.Forms;
 using Xunit;
@@ -19,6 +20,12 @@ namespace AlarmClock.Tests
         {
             Assert.False(Named<Button>("btn_start").IsEnabled);
             Assert.False(Named<Button>("btn_reset").IsEnabled);
+            // A time of zero has nothing to count down.
+            Named<Picker>("secpicker").SelectedIndex = 0;
+            Tap(Named<Button>("btn_start"));
+            Assert.Equal("Start", Named<Button>("btn_start").Text);
+            Assert.False(Platform.Loop.RunUntil(() => Shown != "00:00:00", TimeSpan.FromSeconds(1.5)));
+
             Named<Picker>("secpicker").SelectedIndex = 2;
             Assert.True(Named<Button>("btn_start").IsEnabled);
             Assert.True(Named<Button>("btn_reset").IsEnabled);
@@ -47,18 +54,24 @@ namespace AlarmClock.Tests
             Tap(Named<Button>("btn_start"));
             Assert.Equal("Start", Named<Button>("btn_start").Text);
             Assert.True(Named<Button>("btn_reset").IsEnabled);
-            // The tick under way when Stop is tapped is the last one.
-            Platform.Loop.RunUntil(() => false, TimeSpan.FromSeconds(2.5));
             var stopped = Shown;
             Assert.False(Platform.Loop.RunUntil(() => Shown != stopped, TimeSpan.FromSeconds(1.5)));
 
             Tap(Named<Button>("btn_start"));
             Run(() => Shown != stopped);
             Assert.Equal(TimeSpan.Parse(stopped) - TimeSpan.FromSeconds(1), TimeSpan.Parse(Shown));
+            // Stop and Start within the second leave one countdown, a second a tick.
+            Tap(Named<Button>("btn_start"));
+            Tap(Named<Button>("btn_start"));
+            var resumed = TimeSpan.Parse(Shown);
+            var clock = Stopwatch.StartNew();
+            Run(() => TimeSpan.Parse(Shown) == resumed - TimeSpan.FromSeconds(4));
+            Assert.True(clock.Elapsed > TimeSpan.FromSeconds(3));
             Tap(Named<Button>("btn_start"));
 
             Tap(Named<Button>("btn_reset"));
             Assert.Equal("00:00:00", Shown);
+            Assert.False(Platform.Loop.RunUntil(() => Shown != "00:00:00", TimeSpan.FromSeconds(1.5)));
             Assert.False(Named<Button>("btn_start").IsEnabled);
             Assert.False(Named<Button>("btn_reset").IsEnabled);
         }
