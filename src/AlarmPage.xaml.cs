@@ -36,7 +36,7 @@ namespace AlarmClock
                 // IF THE ALARM SWITCH IS ON
                 if (alarm.status == "ON")
                 {
-                    App.Database.UpdateAlarmAsync(alarm.AlarmId, false);
+                    await App.Database.UpdateAlarmAsync(alarm.AlarmId, false);
 
                     Console.WriteLine("OFF");
                     Console.WriteLine("off =   " + alarm.AlarmId);
@@ -54,7 +54,7 @@ namespace AlarmClock
                 {
                     //IF THE ALARM IS OFF
 
-                    App.Database.UpdateAlarmAsync(alarm.AlarmId, true);
+                    await App.Database.UpdateAlarmAsync(alarm.AlarmId, true);
                     Console.WriteLine("ON");
                     LoadListview();
 
@@ -115,10 +115,11 @@ namespace AlarmClock
                                         break;
                                 }
                                 notification.Vibrate = true;
-                            // A one-time ring is scheduled only for later today; if the picked
-                            // time has already passed, min is zero or negative and nothing is sent
-                            // or saved.
+                            // A one-time ring is scheduled for later today, or for tomorrow if the
+                            // picked time has already passed.
                             double min = date.TimeOfDay.TotalMinutes - DateTime.Now.TimeOfDay.TotalMinutes;
+                            if (min <= 0)
+                                min += 1440;
                             if (min > 0)
 
                             {
@@ -215,14 +216,14 @@ namespace AlarmClock
         private async void SetNotifications(int year, int month, int date, DayOfWeek dayName, DateTime datetime,string lable,long alarmid)
         {
             var ci = new System.Globalization.CultureInfo("en-US");
-            // Only the remaining days of the current month are scanned, so a weekday whose next
-            // occurrence falls in the following month gets no notification.
-            for (int i = 1; i <= ci.Calendar.GetDaysInMonth(year, month); i++)
+            // The remaining days of the current month are scanned, or the coming week where it
+            // runs into the next month, so each weekday's next occurrence is always covered.
+            for (int i = 1; i <= Math.Max(ci.Calendar.GetDaysInMonth(year, month), date + 7); i++)
             {
 
-                // Each matching weekday in the rest of the month gets its own one-shot
+                // Each matching weekday in the days scanned gets its own one-shot
                 // notification; nothing here repeats them weekly.
-                if (new DateTime(year, month, i).DayOfWeek == dayName)
+                if (new DateTime(year, month, 1).AddDays(i - 1).DayOfWeek == dayName)
 
                 {
 

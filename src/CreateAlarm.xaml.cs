@@ -51,18 +51,18 @@ namespace AlarmClock
         }
 
         /// <summary>
-        /// Schedules one notification for each date from today to the end of the given month that
-        /// falls on dayName. Today counts only if the picked time is still ahead. Each notification
-        /// sent is stored against the newest alarm ID.
+        /// Schedules one notification for each date from today to the end of the given month, or to
+        /// a week ahead where that is later, that falls on dayName. Today counts only if the picked
+        /// time is still ahead. Each notification sent is stored against the newest alarm ID.
         /// </summary>
         async void SetNotifications(int year,int month,int date,DayOfWeek dayName)
         {
             System.Globalization.CultureInfo ci = new System.Globalization.CultureInfo("en-US");
-            // Only dates in the current month are covered, so matching weekdays in later months
-            // get no notification from here.
-            for (int i = 1; i <= ci.Calendar.GetDaysInMonth(year, month); i++)
+            // Days past the end of the month count on into the next, so the coming week is always
+            // covered.
+            for (int i = 1; i <= Math.Max(ci.Calendar.GetDaysInMonth(year, month), date + 7); i++)
             {
-                if (new DateTime(year, month, i).DayOfWeek == dayName)
+                if (new DateTime(year, month, 1).AddDays(i - 1).DayOfWeek == dayName)
                 {
                         
                         // Dates earlier in the month than today are skipped.
@@ -228,12 +228,15 @@ namespace AlarmClock
                     }
                     noti.Vibrate = true;
                     double min = timepicker.Time.TotalMinutes - (DateTime.Now.TimeOfDay.TotalMinutes);
+                    // A time already passed today rings at that time tomorrow.
+                    if (min <= 0)
+                        min += 1440;
                     if (min>0)
                     {
                         noti.When = TimeSpan.FromMinutes(min);
 
                         await CrossNotifications.Current.Send(noti);
-                        Console.WriteLine("itna min bad bja ga " + (timepicker.Time.TotalMinutes - (DateTime.Now.TimeOfDay.TotalMinutes)));
+                        Console.WriteLine("itna min bad bja ga " + min);
 
                         NotificationDetail notification_details = new NotificationDetail
                         {

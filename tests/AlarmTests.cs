@@ -69,12 +69,15 @@ namespace AlarmClock.Tests
             return names;
         }
 
-        /// <summary>The dates left in this month on these weekdays (today only if the time is still ahead).</summary>
+        /// <summary>
+        /// The dates on these weekdays from today to the end of this month, or to a week ahead where that is later
+        /// (today only if the time is still ahead).
+        /// </summary>
         static List<DateTime> RingsLeft(TimeSpan time, params DayOfWeek[] days)
         {
             var now = DateTime.Now;
-            return Enumerable.Range(now.Day, DateTime.DaysInMonth(now.Year, now.Month) - now.Day + 1)
-                .Select(day => new DateTime(now.Year, now.Month, day))
+            return Enumerable.Range(now.Day, Math.Max(DateTime.DaysInMonth(now.Year, now.Month), now.Day + 7) - now.Day + 1)
+                .Select(day => now.Date.AddDays(day - now.Day))
                 .Where(date => days.Contains(date.DayOfWeek) && (date > now.Date || time > now.TimeOfDay))
                 .ToList();
         }
@@ -124,7 +127,7 @@ namespace AlarmClock.Tests
         }
 
         [Fact]
-        public void AddAlarmStoresItAndSchedulesARingOnEachPickedWeekdayLeftThisMonth()
+        public void AddAlarmStoresItAndSchedulesTheRingsOfEachPickedWeekday()
         {
             var main = Start();
             var page = OpenAddAlarm(main);
@@ -146,7 +149,7 @@ namespace AlarmClock.Tests
         }
 
         [Fact]
-        public void NeverAlarmRingsOnceTodayOnlyWhileItsTimeIsAhead()
+        public void NeverAlarmRingsOnceTodayOrTomorrowWhenItsTimeHasPassed()
         {
             var main = Start();
             foreach (var time in new[] { TimeSpan.Zero, new TimeSpan(23, 59, 0) })
@@ -155,7 +158,7 @@ namespace AlarmClock.Tests
                 page.FindByName<TimePicker>("timepicker").Time = time;
                 Save(page);
                 var id = App.Database.GetMaxAlarmID().Result;
-                Assert.Equal(RingsLeft(time, EveryDay).Where(date => date == DateTime.Today), Dates(Rings(id, time, "Alarm")));
+                Assert.Equal(RingsLeft(time, EveryDay).Take(1), Dates(Rings(id, time, "Alarm")));
             }
             Assert.Equal(2, List(main).TemplatedItems.Count);
         }
@@ -195,7 +198,7 @@ namespace AlarmClock.Tests
             var time = new TimeSpan(23, 59, 0);
             var main = Start(
                 Alarm("Office", "Repeat    Mon Tue Wed Thu Fri Sat Sun ", time, true),
-                Alarm("Pray", "Repeat    Never", time, true));
+                Alarm("Pray", "Repeat    Never", TimeSpan.Zero, true));
             var alarms = App.Database.GetAlarmAsync().Result;
             Schedule(alarms[0].AlarmId);
             Schedule(alarms[0].AlarmId);
@@ -214,7 +217,7 @@ namespace AlarmClock.Tests
             TapRow(main, 1);
             TapRow(main, 1);
             Assert.Equal("ON", Row(List(main), 1)[1]);
-            Assert.Equal(RingsLeft(time, EveryDay).Where(date => date == DateTime.Today), Dates(Rings(alarms[1].AlarmId, time, "Pray")));
+            Assert.Equal(RingsLeft(TimeSpan.Zero, EveryDay).Take(1), Dates(Rings(alarms[1].AlarmId, TimeSpan.Zero, "Pray")));
         }
 
         [Fact]
