@@ -131,7 +131,9 @@ namespace HeadlessPlatform
                         if (timer.Due < next)
                             next = timer.Due;
                 }
-                wake.WaitOne(next - now > TimeSpan.FromSeconds(1) ? TimeSpan.FromSeconds(1) : next - now);
+                // A timer that fell due since RunDue runs at once: a negative wait could block for good.
+                if (next > now)
+                    wake.WaitOne(next - now > TimeSpan.FromSeconds(1) ? TimeSpan.FromSeconds(1) : next - now);
             }
         }
 
